@@ -109,7 +109,7 @@ public class Block : MonoBehaviour
 				}
 			}
 			if(Found) {
-				Transform TRcut = Instantiate(DragSystem.Instance.CutPrefab) as Transform;
+				Transform TRcut = Instantiate(DragSystem.Instance.CutPrefab);
 				CutEdge CutE = TRcut.gameObject.AddComponent<CutEdge>();
 				BoxCollider2D Col = TRcut.gameObject.AddComponent<BoxCollider2D>();
 				SpriteRenderer SR = TRcut.GetComponent<SpriteRenderer>();

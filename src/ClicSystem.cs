@@ -17,7 +17,7 @@ public class ClicSystem : MonoBehaviour {
 			return;
 		}
 		float CamMin = 9.0f / 16.0f;
-		float CurrentAspect = (float)Screen.height / Mathf.Max(1.0f, (float)Screen.width);
+		float CurrentAspect = Screen.height / Mathf.Max(1.0f, Screen.width);
 		Cam.orthographicSize = 10.0f * Mathf.Max(1.0f, CurrentAspect / CamMin);
 		Vector3 MousePos = Input.mousePosition;
 		Vector3 World = Cam.ScreenToWorldPoint(MousePos);
