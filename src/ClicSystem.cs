@@ -23,10 +23,7 @@ public class ClicSystem : MonoBehaviour {
 		Vector3 World = Cam.ScreenToWorldPoint(MousePos);
 		World.z = -0.9f;
 		MouseCursor.position = World - Vector3.forward*0.5f;
-		bool Drag = Input.GetMouseButton(0);
 		bool DragDown = Input.GetMouseButtonDown(0);
-		bool DragAlt = Input.GetMouseButton(1);
-		bool DragDownAlt = Input.GetMouseButtonDown(1);
 		Collider2D Hit = Physics2D.OverlapPoint(new Vector2(World.x, World.y));
 		if(Hit) {
 			if(DragDown) {

@@ -25,7 +25,6 @@ public class DragSystem : MonoBehaviour
 	private CutEdge LastCutHover;
 	private Vector3 DragStartPos;
 	private Cell CurrentDrag;
-	private Vector3 PrevMousePosition;
 	private int VerifLayer;
 	private TextMesh Title;
 	private TextMesh Sentence;
@@ -133,7 +132,6 @@ public class DragSystem : MonoBehaviour
 
 			Color32[] BufferColors = VerifTexture2D.GetPixels32();
 			int GreenCount = 0;
-			int WrongCount = 0;
 			int CorrectCount = 0;
 			foreach(Color32 C in BufferColors) {
 				bool Green = false;
@@ -144,8 +142,6 @@ public class DragSystem : MonoBehaviour
 				if(C.r > 0 && C.r < 27) {
 					if(Green) {
 						CorrectCount++;
-					} else {
-						WrongCount++;
 					}
 				}
 			}
@@ -187,8 +183,6 @@ public class DragSystem : MonoBehaviour
 		MouseCursor.position = World - Vector3.forward*0.5f;
 		bool Drag = Input.GetMouseButton(0);
 		bool DragDown = Input.GetMouseButtonDown(0);
-		bool DragAlt = Input.GetMouseButton(1);
-		bool DragDownAlt = Input.GetMouseButtonDown(1);
 		CutEdge Cut = null;
 		if(!CurrentDrag) {
 			Collider2D Hit = Physics2D.OverlapPoint(new Vector2(World.x, World.y));
@@ -309,7 +303,6 @@ public class DragSystem : MonoBehaviour
 				Optimize = true;
 			}
 		}
-		PrevMousePosition = World;
 		if(!Optimize || FirstFrame) {
 			this.Verification(FirstFrame);
 			FirstFrame = false;

@@ -3,7 +3,6 @@ using UnityEngine;
 public class Goal : MonoBehaviour {
 	void Start () {
 		transform.position = new Vector3(Mathf.Floor(transform.position.x), Mathf.Floor(transform.position.y), transform.position.z);
-		DragSystem DS = DragSystem.Instance;
 		foreach(MeshRenderer MR in transform.GetComponentsInChildren<MeshRenderer>()) {
 			if(MR) {
 				MR.gameObject.layer = 8;
