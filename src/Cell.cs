@@ -31,19 +31,19 @@ public class Cell : MonoBehaviour
 			Links = new List<Cell>();
 		}
 		Links.Clear();
-		List<Cell> Clear = new List<Cell>();
+		List<Cell> Visited = new List<Cell>();
 		Stack<Cell> Stack = new Stack<Cell>();
 		Stack.Push(this);
 		while(Stack.Count > 0) {
 			Cell Current = Stack.Pop();
 			if(Current) {
-				Clear.Add(Current);
+				Visited.Add(Current);
 				for(int i = 0; i < Current.Edges.Count; i++) {
 					CutEdge Edge = Current.Edges[i];
-					if(!Clear.Contains(Edge.Owner) && !Stack.Contains(Edge.Owner)) {
+					if(!Visited.Contains(Edge.Owner) && !Stack.Contains(Edge.Owner)) {
 						Stack.Push(Edge.Owner);
 					}
-					if(!Clear.Contains(Edge.Other) && !Stack.Contains(Edge.Other)) {
+					if(!Visited.Contains(Edge.Other) && !Stack.Contains(Edge.Other)) {
 						Stack.Push(Edge.Other);
 					}
 				}

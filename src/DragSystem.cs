@@ -23,7 +23,7 @@ public class DragSystem : MonoBehaviour
 	private Camera Cam;
 	private Cell LastCellHover;
 	private CutEdge LastCutHover;
-	private Vector3 DragStartPos;
+	private Vector3 DragOffset;
 	private Cell CurrentDrag;
 	private int VerifLayer;
 	private TextMesh Title;
@@ -201,9 +201,9 @@ public class DragSystem : MonoBehaviour
 						LastCellHover.StopHover();
 						LastCellHover = null;
 					}
-					Vector3 Print = Cut.transform.up * 1.0f;
-					Print.x = Mathf.Round(Print.x);
-					Print.y = Mathf.Round(Print.y);
+					Vector3 Push = Cut.transform.up * 1.0f;
+					Push.x = Mathf.Round(Push.x);
+					Push.y = Mathf.Round(Push.y);
 					if(Cut.Owner) {
 						Cut.Owner.RemoveEdge(Cut);
 					}
@@ -214,8 +214,8 @@ public class DragSystem : MonoBehaviour
 						Cut.Owner.Owner.UpdateLinks();
 					}
 					if(Cut.Owner && Cut.Other && !Cut.Other.Links.Contains(Cut.Owner)) {
-						Cut.Owner.SetVelocity(Print);
-						Cut.Other.SetVelocity(-Print);
+						Cut.Owner.SetVelocity(Push);
+						Cut.Other.SetVelocity(-Push);
 					}
 					if(LastCutHover == Cut) {
 						LastCellHover = null;
@@ -225,18 +225,18 @@ public class DragSystem : MonoBehaviour
 			} else {
 				Cell TopCell = null;
 				RaycastHit[] Hits = Physics.RaycastAll(World - Vector3.forward * 10.0f, Vector3.forward, 20.0f);
-				float ClosterCutHit = 1000.0f;
+				float ClosestDistance = 1000.0f;
 				for(int i = 0; i < Hits.Length; i++) {
-					var Ray = Hits[i];
-					if(Ray.collider) {
-						Cell C = Ray.collider.GetComponent<Cell>();
+					var RayHit = Hits[i];
+					if(RayHit.collider) {
+						Cell C = RayHit.collider.GetComponent<Cell>();
 						if(C) {
-							if(Ray.distance <= ClosterCutHit) {
+							if(RayHit.distance <= ClosestDistance) {
 								TopCell = C;
 								if(DragDown) {
 									CurrentDrag = C;
 								}
-								ClosterCutHit = Ray.distance;
+								ClosestDistance = RayHit.distance;
 							}
 						}
 					}
@@ -251,7 +251,7 @@ public class DragSystem : MonoBehaviour
 				}
 				LastCellHover = TopCell;
 				if(CurrentDrag) {
-					DragStartPos = CurrentDrag.transform.position - World;
+					DragOffset = CurrentDrag.transform.position - World;
 					for(int i = 0; i < CurrentDrag.Links.Count; i++) {
 						Cell C = CurrentDrag.Links[i];
 						if(C) {
@@ -286,10 +286,10 @@ public class DragSystem : MonoBehaviour
 					if(Mathf.Abs(Angle) > 0.01f) {
 						CurrentDrag.RotateLinked(World, Angle);
 						var Rot = Quaternion.Euler(0.0f, 0.0f, Angle);
-						DragStartPos = Rot * DragStartPos;
+						DragOffset = Rot * DragOffset;
 					}
 				}
-				Vector3 Target = World + DragStartPos;
+				Vector3 Target = World + DragOffset;
 				Target.x = Mathf.Floor(Target.x);
 				Target.y = Mathf.Floor(Target.y);
 				Vector3 P = Target - CurrentDrag.transform.position;
